@@ -1,6 +1,7 @@
 #region Using Statements
 using UnityEngine;
 using Holoville.HOTween;
+using Holoville.HOTween.Plugins.Core;
 #endregion
 
 /// <summary>

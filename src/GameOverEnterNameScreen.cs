@@ -18,6 +18,8 @@ public class GameOverEnterNameScreen : SceneScreen
 		score = theScore;
 		mode = theMode;
 		blockManager = manager;
+		// Offers the name stored last time, so a returning player can press OK at once.
+		TextInput.Text = PlayerPrefs.GetString(LAST_HIGH_SCORE_NAME_KEY, string.Empty);
 
 		DisableText();
 	}

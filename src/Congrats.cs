@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Congrats : MonoBehaviour
+{
+	protected int numRings;
+	
+	public void Initialize(int numRings)
+	{
+		this.numRings = numRings;
+	}
+}

@@ -1,0 +1,6 @@
+public enum GameOverReason
+{
+	OutOfTime,
+	NoRemainingMoves,
+	UserChoice
+}
