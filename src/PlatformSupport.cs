@@ -16,6 +16,8 @@ public class PlatformSupport
 
     public static void ConfigureForCurrentPlatform()
     {
+        // Each scene calls this at its start; its perspective cameras are not configured yet.
+        currentPerspectiveFoVBasedOffOfHeight = 0.0f;
         PlatformType _platform = PlatformType.none;
 
         float shortestDimension;

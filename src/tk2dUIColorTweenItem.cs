@@ -169,7 +169,7 @@ public class tk2dUIColorTweenItem : MonoBehaviour
 	#region Private Fields
 	
 	private Color onUpColor;
-	private bool useOnReleaseInsteadOfOnUp;
+	[SerializeField] private bool useOnReleaseInsteadOfOnUp;
 	private bool internalTweenInProgress;
 	private float tweenTimeElapsed;
 	private tk2dBaseSprite theSprite;

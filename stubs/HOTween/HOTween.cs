@@ -205,6 +205,7 @@ namespace Holoville.HOTween
 			tweens.Remove(t);
 			t.Begin();
 			t.Apply(1);
+			t.parms.onUpdate?.Invoke();
 			t.parms.onComplete?.Invoke();
 		}
 
@@ -230,7 +231,6 @@ namespace Holoville.HOTween
 				float progress = t.duration <= 0 ? 1 : Math.Min(1, (t.elapsed - t.parms.delay) / t.duration);
 				if (progress >= 1)
 				{
-					t.parms.onUpdate?.Invoke();
 					Finish(t);
 					continue;
 				}

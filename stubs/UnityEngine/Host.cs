@@ -202,14 +202,14 @@ namespace UnityEngine
 
 		// The renderer stand-in: each visible thing on the screen, nearest the camera first, then top
 		// to bottom and left to right.
-		public static List<string> DescribeScreen()
+		public static List<string> DescribeScreen(Func<GameObject, bool> include)
 		{
 			Camera cam = Camera.main;
 			Vector3 low = cam.ScreenToWorldPoint(Vector3.zero), high = cam.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0));
 			var lines = new List<(float z, float y, float x, string text)>();
 			foreach (GameObject go in SceneObjects())
 			{
-				if (!go.activeInHierarchy)
+				if (!go.activeInHierarchy || !include(go))
 				{
 					continue;
 				}
@@ -229,6 +229,11 @@ namespace UnityEngine
 				}
 			}
 			return lines.OrderBy(l => l.z).ThenBy(l => l.y).ThenBy(l => l.x).Select(l => l.text).ToList();
+		}
+
+		public static IEnumerable<Component> Components(GameObject go)
+		{
+			return go.components.Where(c => !c.destroyed).ToArray();
 		}
 
 		// Runs a method found by name at any access level, as SendMessage and the editor's menu do.
