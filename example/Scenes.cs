@@ -93,7 +93,7 @@ public static class Scenes
 
 	static Camera MainCamera()
 	{
-		GameObject go = Obj("Main Camera", null, 0, 0, -10);
+		GameObject go = Obj("MainCamera", null, 0, 0, -10);
 		go.tag = "MainCamera";
 		Camera cam = Add<Camera>(go, c => c.backgroundColor = new Color(0.1f, 0.1f, 0.2f, 1));
 		Add<tk2dCamera>(go);
@@ -359,7 +359,7 @@ public static class Scenes
 		BouncyNumberText comboScore = Number<BouncyNumberText>(screen, "ComboScore", 0, 2.9f, b => { b.Fade = true; b.FadeAfterSeconds = 2; b.FadeDuration = 0.5f; b.BounceDuration = 0.3f; b.Overshoot = 1.3f; });
 		tk2dUIItem best = Button(screen, "Best", screen, "OnHighScoreClick", 1.8f, 3.6f);
 		Add<GameScreen>(screen, g => {
-			g.ScoreText = Number<AccumulatingNumberText>(screen, "Score", 0, 3.5f, a => { a.ScrollSpeed = 0.02f; a.DebugNumber = 1234; });
+			g.ScoreText = Number<AccumulatingNumberText>(screen, "Score", 0, 3.5f, a => { a.ScrollSpeed = 0.02f; a.DebugNumber = 40; });
 			g.AccumulatingScoreText = comboScore;
 			g.AccumulatingComboText = Number<BouncyNumberText>(screen, "Combo", 0.4f, 2.9f, b => { b.Fade = true; b.FadeMaster = comboScore; b.NumberPrefix = "x"; b.BounceDuration = 0.3f; b.Overshoot = 1.3f; b.FadeDuration = 0.5f; });
 			g.RemainingSubtitle = Text(screen, "RemainingLabel", "", -1.4f, -3.1f);

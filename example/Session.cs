@@ -36,7 +36,7 @@ public class Session
 		}
 		try
 		{
-			Dispatch(w, line.Trim());
+			Dispatch(w, line.TrimStart());
 		}
 		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
 		{
@@ -206,8 +206,8 @@ public class Session
 	void Show()
 	{
 		Camera[] perspective = SceneManager.Instance != null ? SceneManager.Instance.AllPerspectiveCameras : new Camera[0];
-		output.WriteLine(string.Format(CultureInfo.InvariantCulture, "-- {0:F2} s, screen {1}x{2}, platform {3}{4} --", Time.time, UnityEngine.Screen.width, UnityEngine.Screen.height,
-			tk2dSystem.CurrentPlatform, perspective.Length > 0 ? string.Format(CultureInfo.InvariantCulture, ", perspective fov {0:F1}", perspective[0].fieldOfView) : ""));
+		output.WriteLine(string.Format(CultureInfo.InvariantCulture, "-- {0:F2} s, screen {1}x{2}, platform {3}{4}, background {5} --", Time.time, UnityEngine.Screen.width, UnityEngine.Screen.height,
+			tk2dSystem.CurrentPlatform, perspective.Length > 0 ? string.Format(CultureInfo.InvariantCulture, ", perspective fov {0:F1}", perspective[0].fieldOfView) : "", Camera.main.backgroundColor));
 		foreach (string line in Host.DescribeScreen(go => go.GetComponent<BlockModel>() == null))
 		{
 			output.WriteLine(line);

@@ -82,7 +82,7 @@ public class tk2dUIItem : MonoBehaviour
 {
 	public GameObject sendMessageTarget;
 	public string SendMessageOnClickMethodName = "";
-	bool pressed;
+	bool pressed, over;
 
 	public event Action OnDown;
 	public event Action OnUp;
@@ -91,12 +91,23 @@ public class tk2dUIItem : MonoBehaviour
 
 	public bool Press(tk2dUITouch touch)
 	{
-		pressed = true;
+		pressed = over = true;
 		OnDown?.Invoke();
 		return true;
 	}
 
-	// After a press: OnUp, OnClick, the scene-set message to the scene-set target, then OnRelease.
+	// The pointer left the item while held: it is up, but not released.
+	internal void Exit()
+	{
+		if (pressed && over)
+		{
+			over = false;
+			OnUp?.Invoke();
+		}
+	}
+
+	// After a press, still over the item: OnUp, OnClick and the scene-set message to the scene-set
+	// target. Then OnRelease in any case.
 	public void Release()
 	{
 		if (!pressed)
@@ -104,11 +115,14 @@ public class tk2dUIItem : MonoBehaviour
 			return;
 		}
 		pressed = false;
-		OnUp?.Invoke();
-		OnClick?.Invoke();
-		if (sendMessageTarget != null && SendMessageOnClickMethodName.Length > 0)
+		if (over)
 		{
-			sendMessageTarget.SendMessage(SendMessageOnClickMethodName);
+			OnUp?.Invoke();
+			OnClick?.Invoke();
+			if (sendMessageTarget != null && SendMessageOnClickMethodName.Length > 0)
+			{
+				sendMessageTarget.SendMessage(SendMessageOnClickMethodName);
+			}
 		}
 		OnRelease?.Invoke();
 	}
@@ -151,25 +165,35 @@ public class tk2dCamera : MonoBehaviour
 }
 
 // What tk2d's UI manager does in a scene: a left press presses the UI item whose collider is the
-// nearest hit along the camera ray; the release releases it.
+// nearest hit along the camera ray; moving off it lets it up; the release releases it.
 static class tk2dUIManager
 {
 	internal static tk2dUIItem held;
 
+	static tk2dUIItem Under(Camera cam)
+	{
+		RaycastHit hit;
+		return Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit) ? hit.collider.GetComponent<tk2dUIItem>() : null;
+	}
+
 	internal static void Tick()
 	{
 		Camera cam = Camera.main;
-		if (Input.GetMouseButtonDown(0) && cam != null)
+		if (cam == null)
 		{
-			RaycastHit hit;
-			if (Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit))
+			return;
+		}
+		if (Input.GetMouseButtonDown(0))
+		{
+			held = Under(cam);
+			if (held != null)
 			{
-				held = hit.collider.GetComponent<tk2dUIItem>();
-				if (held != null)
-				{
-					held.Press(new tk2dUITouch(TouchPhase.Began, 0, Input.mousePosition, Vector2.zero, 0));
-				}
+				held.Press(new tk2dUITouch(TouchPhase.Began, 0, Input.mousePosition, Vector2.zero, 0));
 			}
+		}
+		else if (held != null && Under(cam) != held)
+		{
+			held.Exit();
 		}
 		if (Input.GetMouseButtonUp(0) && held != null)
 		{
