@@ -102,6 +102,7 @@ public sealed class Game : IDisposable
 
 	public void Dispose()
 	{
+		File.Delete(Prefs);
 		Assert.Empty(Host.Errors);
 	}
 }
