@@ -20,6 +20,7 @@ public sealed class Game : IDisposable
 		.Select(f => (f, f.GetValue(null))).ToList();
 
 	readonly StringWriter output = new StringWriter();
+	bool ownsPrefs;
 	public readonly string Prefs;
 	public readonly Session Session;
 
@@ -31,7 +32,8 @@ public sealed class Game : IDisposable
 			field.SetValue(null, value);
 		}
 		Prefs = prefs ?? Path.GetTempFileName();
-		if (prefs == null)
+		ownsPrefs = prefs == null;
+		if (ownsPrefs)
 		{
 			File.WriteAllLines(Prefs, prefsLines);
 		}
@@ -100,9 +102,20 @@ public sealed class Game : IDisposable
 		return string.Concat(Enumerable.Range(0, rings * 8).Select(i => (char)('1' + (i / 8 + i % 8) % 3)));
 	}
 
+	// The next start of the game, on the same prefs file, after quitting this one.
+	public Game Restart()
+	{
+		Run("quit");
+		ownsPrefs = false;
+		return new Game(Prefs) { ownsPrefs = true };
+	}
+
 	public void Dispose()
 	{
-		File.Delete(Prefs);
+		if (ownsPrefs)
+		{
+			File.Delete(Prefs);
+		}
 		Assert.Empty(Host.Errors);
 	}
 }

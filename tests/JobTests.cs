@@ -26,21 +26,19 @@ public class JobTests
 	[Fact]
 	public void Job02_FirstStartAsksTheGiftQuestionWithoutBackAndLaterStartsShowTheTitle()
 	{
-		string prefs;
 		using (var game = new Game())
 		{
 			string show = game.Run("wait 5.5", "show");
 			Assert.Contains("Is this game a gift?", show);
 			Assert.Null(Game.Line(show, "Back"));
 			Assert.Contains("music: MenuMusic playing", show);
-			game.Run("click NotAGift", "wait 1", "quit");
-			prefs = game.Prefs;
-		}
-		using (var game = new Game(prefs))
-		{
-			string show = game.Run("wait 6.5", "show");
-			Assert.NotNull(Game.Line(show, "Play"));
-			Assert.DoesNotContain("gift", show);
+			game.Run("click NotAGift", "wait 1");
+			using (var again = game.Restart())
+			{
+				string title = again.Run("wait 6.5", "show");
+				Assert.NotNull(Game.Line(title, "Play"));
+				Assert.DoesNotContain("gift", title);
+			}
 		}
 	}
 
@@ -95,21 +93,18 @@ public class JobTests
 	[Fact]
 	public void Job06_SoundOffFadesTheMasterVolumeAndHoldsAtTheNextStart()
 	{
-		string prefs;
 		using (var game = Game.Returning())
 		{
 			string off = game.Run("wait 6.5", "click Sound", "wait 1", "show");
 			Assert.Contains("Sound: sprite SoundButton_off", off);
 			Assert.Contains("master volume 0.00", off);
-			game.Run("quit");
-			prefs = game.Prefs;
-		}
-		using (var game = new Game(prefs))
-		{
-			string show = game.Run("wait 6.5", "show");
-			Assert.Contains("Sound: sprite SoundButton_off", show);
-			Assert.Contains("master volume 0.00", show);
-			Assert.Contains("master volume 1.00", game.Run("click Sound", "wait 1", "show"));
+			using (var again = game.Restart())
+			{
+				string show = again.Run("wait 6.5", "show");
+				Assert.Contains("Sound: sprite SoundButton_off", show);
+				Assert.Contains("master volume 0.00", show);
+				Assert.Contains("master volume 1.00", again.Run("click Sound", "wait 1", "show"));
+			}
 		}
 	}
 
