@@ -47,6 +47,14 @@ public static class Scenes
 		return Add<T>(mesh.gameObject, n => { n.TextMesh = mesh; if (setup != null) setup(n); });
 	}
 
+	// The banked points of a combo, fading when idle, and the combo count, fading with them.
+	static BouncyNumberText ComboTexts(GameObject screen, float y, out BouncyNumberText combo)
+	{
+		BouncyNumberText points = Number<BouncyNumberText>(screen, "ComboScore", 0, y, b => { b.Fade = true; b.FadeAfterSeconds = 2; b.FadeDuration = 0.5f; b.BounceDuration = 0.3f; b.Overshoot = 1.3f; });
+		combo = Number<BouncyNumberText>(screen, "Combo", 0.4f, y, b => { b.Fade = true; b.FadeMaster = points; b.NumberPrefix = "x"; b.BounceDuration = 0.3f; b.Overshoot = 1.3f; b.FadeDuration = 0.5f; });
+		return points;
+	}
+
 	static AutoSizingText Sizing(tk2dTextMesh mesh, float width, float height, tk2dTextMesh shadow = null)
 	{
 		return Add<AutoSizingText>(mesh.gameObject, a => { a.TextMesh = mesh; a.Bounds = new Bounds(Vector3.zero, new Vector3(width, height, 0)); a.ShadowTextMesh = shadow; });
@@ -356,12 +364,10 @@ public static class Scenes
 	static GameScreen GameScreen()
 	{
 		GameObject screen = Host.Prefab("GameScreen");
-		BouncyNumberText comboScore = Number<BouncyNumberText>(screen, "ComboScore", 0, 2.9f, b => { b.Fade = true; b.FadeAfterSeconds = 2; b.FadeDuration = 0.5f; b.BounceDuration = 0.3f; b.Overshoot = 1.3f; });
 		tk2dUIItem best = Button(screen, "Best", screen, "OnHighScoreClick", 1.8f, 3.6f);
 		Add<GameScreen>(screen, g => {
 			g.ScoreText = Number<AccumulatingNumberText>(screen, "Score", 0, 3.5f, a => { a.ScrollSpeed = 0.02f; a.DebugNumber = 40; });
-			g.AccumulatingScoreText = comboScore;
-			g.AccumulatingComboText = Number<BouncyNumberText>(screen, "Combo", 0.4f, 2.9f, b => { b.Fade = true; b.FadeMaster = comboScore; b.NumberPrefix = "x"; b.BounceDuration = 0.3f; b.Overshoot = 1.3f; b.FadeDuration = 0.5f; });
+			g.AccumulatingScoreText = ComboTexts(screen, 2.9f, out g.AccumulatingComboText);
 			g.RemainingSubtitle = Text(screen, "RemainingLabel", "", -1.4f, -3.1f);
 			g.RingsRemainingText = Number<BouncyNumberText>(screen, "RingsLeft", -1.4f, -3.5f, b => { b.BounceDuration = 0.3f; b.Overshoot = 1.3f; });
 			g.TimeRemainingText = Text(screen, "TimeLeft", "", -1.4f, -3.5f);
@@ -437,7 +443,6 @@ public static class Scenes
 			messages[i] = Text(messageBase, "Message" + i, "Message " + i, 0, 0);
 			messages[i].gameObject.SetActive(i == 0);
 		}
-		BouncyNumberText comboScore = Number<BouncyNumberText>(screen, "ComboScore", 0, 3.4f, b => { b.Fade = true; b.FadeAfterSeconds = 2; b.FadeDuration = 0.5f; b.BounceDuration = 0.3f; b.Overshoot = 1.3f; });
 		tk2dUIItem next = Button(screen, "Next", screen, "OnNext", 1.6f, -3.5f);
 		InOut<AnimateInLocalScaleBack, AnimateOutLocalScaleBack>(next);
 		Add<HowToPlayScreen>(screen, h => {
@@ -447,8 +452,7 @@ public static class Scenes
 			h.NextButton = next;
 			h.NextButtonText = Text(next.gameObject, "NextLabel", "Next", 0, 0);
 			h.GameContainer = container.transform;
-			h.AccumulatingScoreText = comboScore;
-			h.AccumulatingComboText = Number<BouncyNumberText>(screen, "Combo", 0.4f, 3.4f, b => { b.Fade = true; b.FadeMaster = comboScore; b.NumberPrefix = "x"; b.BounceDuration = 0.3f; b.Overshoot = 1.3f; b.FadeDuration = 0.5f; });
+			h.AccumulatingScoreText = ComboTexts(screen, 3.4f, out h.AccumulatingComboText);
 			h.InButton = Button(container, "In", screen, "OnMoveInClick", -1.4f, -1.7f);
 			h.OutButton = Button(container, "Out", screen, "OnMoveOutClick", 1.4f, -1.7f);
 			h.FingerTouch = Add<FingerTouchView>(Sprite(screen, "Finger", "Finger", 1.9f, -3.0f, -1).gameObject);

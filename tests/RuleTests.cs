@@ -224,6 +224,16 @@ public class RuleTests
 
 	#region Screens
 	[Fact]
+	public void TheSplashSkipsAheadOnAClickOnlyOnceItHasFadedIn()
+	{
+		using (Game game = new Game())
+		{
+			Assert.DoesNotContain("music:", game.Run("wait 0.2", "tap 0 0", "wait 0.6", "show"));
+			Assert.Contains("music: MenuMusic playing", game.Run("tap 0 0", "wait 1", "show"));
+		}
+	}
+
+	[Fact]
 	public void TheBlockerStopsClicksWhileScreensAnimateAndEscapeReachesOnlyTheFrontScreen()
 	{
 		using (Game game = Game.Returning())

@@ -23,12 +23,10 @@ namespace Holoville.HOTween
 
 	public class TweenEvent
 	{
-		public readonly Tweener tween;
 		public readonly object[] parms;
 
-		internal TweenEvent(Tweener tween, object[] parms)
+		internal TweenEvent(object[] parms)
 		{
-			this.tween = tween;
 			this.parms = parms;
 		}
 	}
@@ -81,7 +79,7 @@ namespace Holoville.HOTween
 
 		public TweenParms OnComplete(TweenDelegate.TweenCallbackWParms callback, params object[] callbackParms)
 		{
-			onComplete = () => callback(new TweenEvent(null, callbackParms));
+			onComplete = () => callback(new TweenEvent(callbackParms));
 			return this;
 		}
 

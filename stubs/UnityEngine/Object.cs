@@ -254,12 +254,17 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName)
 		{
+			bool received = false;
 			foreach (Component c in components.ToArray())
 			{
-				if (c is MonoBehaviour mb)
+				if (c is MonoBehaviour mb && Host.Invoke(mb, methodName))
 				{
-					Host.Invoke(mb, methodName);
+					received = true;
 				}
+			}
+			if (!received)
+			{
+				Host.Log("error: ", "SendMessage " + methodName + " has no receiver!");
 			}
 		}
 	}
