@@ -103,7 +103,8 @@ public class JobTests
 				string show = again.Run("wait 6.5", "show");
 				Assert.Contains("Sound: sprite SoundButton_off", show);
 				Assert.Contains("master volume 0.00", show);
-				Assert.Contains("master volume 1.00", again.Run("click Sound", "wait 1", "show"));
+				Assert.Contains("master volume 0.44", again.Run("click Sound", "wait 0.2", "show"));
+				Assert.Contains("master volume 1.00", again.Run("wait 1", "show"));
 			}
 		}
 	}
@@ -339,7 +340,7 @@ public class JobTests
 		using (var game = Game.Returning())
 		{
 			game.Run("wait 6.5");
-			Assert.Contains("Tap at world position: (1.0, 2.0)", game.Run("tap 1 2"));
+			Assert.Contains("Tap at world position: (1.0, 2.0)", game.Run("down 1 2", "wait 0.3", "up 1 2"));
 			Assert.Contains("Touch move to world position: (0.5, 0.5) with duration", game.Run("drag 1 1 0.5 0.5 0.6"));
 			Assert.Contains("Float move to world position: (-1.0, 0.0) with duration", game.Run("down 0 0 1", "up -1 0 1"));
 			Assert.Contains("Tap at world position: (2.0, -1.0)", game.Run("down 2 -1 2"));

@@ -97,12 +97,13 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void TimeRunningOutShowsTimeUpAndAZeroScoreThatMissesGetsNoMessage()
+	public void TheLastSecondsPulseAndTimeRunningOutShowsTimeUpAndAZeroScoreThatMissesGetsNoMessage()
 	{
 		using (Game game = Continue(1, "HighScoresMode1\ts\t" + FullTable(100), Game.SavedGame("Mode1", Game.NoRuns(4), "0,0,0,0", time: 1.5)))
 		{
-			Assert.Contains("TimeLeft: \"0:02\"", game.Run("wait 3", "show"));
-			Assert.Contains("Countdown: sprite TimeUp", game.Run("wait 1.6", "show"));
+			Assert.Contains("TimeLeft: \"0:02\" at (-1.40, -3.50)\n", game.Run("wait 3", "show"));
+			Assert.Contains("TimeLeft: \"0:01\" at (-1.40, -3.50) size 1.2", game.Run("wait 0.5", "show"));
+			Assert.Contains("Countdown: sprite TimeUp", game.Run("wait 1.1", "show"));
 			string result = game.Run("wait 2.5", "show");
 			Assert.Contains("YourScore: \"0\"", result);
 			Assert.Null(Game.Line(result, "Message"));
@@ -198,7 +199,9 @@ public class RuleTests
 		{
 			// The press selects the ring under it, ring 3, at 20 degrees; the drag ends at 340.
 			string before = Game.Board(game.Show()).Split('|')[3];
-			string after = Game.Board(game.Run("drag 1.07 -0.01 1.07 -0.79", "wait 1", "show")).Split('|')[3];
+			string during = game.Run("down 1.07 -0.01", "move 1.14 -0.4", "move 1.07 -0.79", "wait 0.04", "show");
+			Assert.EndsWith(", 2 slots #FFDC00FF at (0.00, -0.40)", Game.Line(during, "Highlight"));
+			string after = Game.Board(game.Run("up 1.07 -0.79", "wait 1", "show")).Split('|')[3];
 			Assert.Equal("*" + before.Substring(1) + before[0], after);
 		}
 	}

@@ -224,7 +224,8 @@ namespace UnityEngine
 					{
 						continue;
 					}
-					string where = fullScreen ? "" : string.Format(CultureInfo.InvariantCulture, " at ({0:F2}, {1:F2})", p.x, p.y);
+					string where = fullScreen ? "" : string.Format(CultureInfo.InvariantCulture, " at ({0:F2}, {1:F2})", p.x, p.y)
+						+ (Math.Abs(s.x - 1) < 0.005f ? "" : string.Format(CultureInfo.InvariantCulture, " size {0:F2}", s.x));
 					lines.Add((fullScreen ? float.MinValue : p.z, -(float)Math.Round(p.y, 2), (float)Math.Round(p.x, 2), go.name + ": " + text + where));
 				}
 			}
