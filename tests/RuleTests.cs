@@ -29,7 +29,7 @@ public class RuleTests
 		string blocks = "12312312" + "12312312" + "13231231" + "21312312" + "32123123" + "23231231";
 		using (Game game = Continue(3, Game.SavedGame("Mode3", blocks, "0,2,0,0,0,0")))
 		{
-			Assert.Contains("ScoreNumber(Clone): sprite InGameSmallNumbers_Small5", game.Show());
+			Assert.Contains("ScoreNumber(Clone): sprite InGameSmallNumbers_Small5 at (0.89, -0.01)", game.Show());
 			string settled = game.Run("wait 2", "show");
 			Assert.Equal("*GGBRGBRG|BGRGBRGB|GBGBRGBR|.RBRGBRG|.GRGBRGB|.BGBRGBR", Game.Board(settled));
 			Assert.Contains("Score: \"15\"", settled);
