@@ -179,7 +179,13 @@ namespace Holoville.HOTween
 		// Stops the target's tweens; no callback runs.
 		public static int Kill(object target)
 		{
-			return tweens.RemoveAll(t => ReferenceEquals(t.target, target));
+			List<Tweener> killed = tweens.FindAll(t => ReferenceEquals(t.target, target));
+			foreach (Tweener t in killed)
+			{
+				t.finished = true;
+				tweens.Remove(t);
+			}
+			return killed.Count;
 		}
 
 		// Jumps the target's tweens to their end and runs their OnComplete.
@@ -211,7 +217,7 @@ namespace Holoville.HOTween
 		{
 			foreach (Tweener t in tweens.ToArray())
 			{
-				if (t.finished || !tweens.Contains(t))
+				if (t.finished)
 				{
 					continue;
 				}
