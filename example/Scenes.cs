@@ -299,6 +299,7 @@ public static class Scenes
 		GameObject panel = Panel(screen);
 		Text(panel, "Prompt", "From whom?", 0, 1.2f);
 		tk2dUITextInput input = Add<tk2dUITextInput>(Obj("NameInput", panel, 0, 0.4f));
+		Add<BoxCollider>(input.gameObject, b => b.size = new Vector3(2.4f, 0.45f, 0));
 		tk2dUIItem ok = Button(panel, "OK", screen, "OK", 0.7f, -0.6f);
 		tk2dTextMesh okText = Text(ok.gameObject, "OKLabel", "OK", 0, 0);
 		BackButtonClickSimulator cancel = Back(panel, "Cancel", screen, "Cancel", -0.7f, -0.6f);

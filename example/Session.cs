@@ -106,13 +106,6 @@ public class Session
 		case "menu":
 			Menu(w[1], string.Join(" ", w.Skip(2)));
 			break;
-		case "send":
-			GameObject receiver = Find(w[1], 1);
-			if (receiver != null)
-			{
-				receiver.SendMessage(w[2]);
-			}
-			break;
 		case "pause":
 		case "resume":
 			Host.Pause(w[0] == "pause");

@@ -48,6 +48,21 @@ public class PersonalizeScreenEnterName : SceneScreen
 		{
 			EnableText();
 		}
+		
+		// The field rises while it has focus and goes back down when focus leaves, once per change.
+		if( TextInput.IsFocus != textMovedUp )
+		{
+			textMovedUp = TextInput.IsFocus;
+			
+			if( textMovedUp )
+			{
+				InputAnimator.AnimateUp();
+			}
+			else
+			{
+				InputAnimator.AnimateDown();
+			}
+		}
 	}
 	#endregion
 

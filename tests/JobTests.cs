@@ -65,8 +65,8 @@ public class JobTests
 			string typed = game.Run("type  Ann ", "show");
 			Assert.Contains("OKLabel: \"OK\" at", typed);
 			Assert.Contains("NameInput: input \" Ann \" at (0.00, 0.40)", typed);
-			Assert.Contains("NameInput: input \" Ann \" at (0.00, 1.60)", game.Run("send NameInput AnimateUp", "wait 0.5", "show"));
-			Assert.Contains("at (0.00, 0.40)", Game.Line(game.Run("send NameInput AnimateDown", "wait 0.5", "show"), "NameInput"));
+			Assert.Contains("NameInput: input \" Ann \" at (0.00, 1.60)", game.Run("click NameInput", "wait 0.5", "show"));
+			Assert.Contains("at (0.00, 0.40)", Game.Line(game.Run("tap 0 -1.5", "wait 0.5", "show"), "NameInput"));
 			string title = game.Run("click OK", "wait 3", "show");
 			Assert.Contains("WithLove: \"With Love\\nFrom: Ann\"", title);
 			Assert.Contains("WithLoveShadow: \"With Love\\nFrom: Ann\" #00000080", title);

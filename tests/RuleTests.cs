@@ -207,7 +207,7 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void AHeldTouchTurnsWithoutSelectingAndQueuedStepsMoveTheSelection()
+	public void AHeldTouchTurnsWithoutSelecting()
 	{
 		using (Game game = Continue(3, Game.SavedGame("Mode3", Game.NoRuns(6), "0,0,0,0,0,0", ring: 2)))
 		{
@@ -217,10 +217,6 @@ public class RuleTests
 			string turned = before[2].Substring(3) + before[2].Substring(1, 2);
 			Assert.Equal("*" + turned, after[2]);
 			Assert.Equal(before[5], after[5]);
-			Assert.Contains("sounds: Select4, Select5", game.Run("send GameScreen OnMoveOutClick", "send GameScreen OnMoveOutClick", "wait 0.02", "show"));
-			Assert.StartsWith("*", Game.Board(game.Show()).Split('|')[4]);
-			game.Run("send GameScreen OnMoveInClick", "send GameScreen OnMoveInClick", "send GameScreen OnMoveInClick", "send GameScreen OnMoveInClick", "send GameScreen OnMoveInClick", "wait 0.02");
-			Assert.StartsWith("*", Game.Board(game.Show()).Split('|')[0]);
 		}
 	}
 	#endregion

@@ -53,6 +53,7 @@ namespace UnityEngine
 			Layers.Clear();
 			Holoville.HOTween.HOTween.tweens.Clear();
 			tk2dUIManager.held = null;
+			tk2dUITextInput.focused = null;
 			QuitRequested = false;
 			pendingLevel = -1;
 			Frame = 0;

@@ -130,9 +130,12 @@ public class tk2dUIItem : MonoBehaviour
 
 public class tk2dUITextInput : MonoBehaviour
 {
+	// The field the last left press hit; a press anywhere else takes the focus away.
+	internal static tk2dUITextInput focused;
 	string typed = "";
 
 	public string Text { get { return typed; } set { typed = value ?? ""; } }
+	public bool IsFocus { get { return focused == this; } }
 
 	internal override string Describe()
 	{
@@ -165,15 +168,16 @@ public class tk2dCamera : MonoBehaviour
 }
 
 // What tk2d's UI manager does in a scene: a left press presses the UI item whose collider is the
-// nearest hit along the camera ray; moving off it lets it up; the release releases it.
+// nearest hit along the camera ray and focuses the text input it hits; moving off it lets it up;
+// the release releases it.
 static class tk2dUIManager
 {
 	internal static tk2dUIItem held;
 
-	static tk2dUIItem Under(Camera cam)
+	static T Under<T>(Camera cam) where T : Component
 	{
 		RaycastHit hit;
-		return Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit) ? hit.collider.GetComponent<tk2dUIItem>() : null;
+		return Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit) ? hit.collider.GetComponent<T>() : null;
 	}
 
 	internal static void Tick()
@@ -185,13 +189,14 @@ static class tk2dUIManager
 		}
 		if (Input.GetMouseButtonDown(0))
 		{
-			held = Under(cam);
+			held = Under<tk2dUIItem>(cam);
+			tk2dUITextInput.focused = Under<tk2dUITextInput>(cam);
 			if (held != null)
 			{
 				held.Press(new tk2dUITouch(TouchPhase.Began, 0, Input.mousePosition, Vector2.zero, 0));
 			}
 		}
-		else if (held != null && Under(cam) != held)
+		else if (held != null && Under<tk2dUIItem>(cam) != held)
 		{
 			held.Exit();
 		}
