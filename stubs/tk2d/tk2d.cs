@@ -174,10 +174,10 @@ static class tk2dUIManager
 {
 	internal static tk2dUIItem held;
 
-	static T Under<T>(Camera cam) where T : Component
+	static Collider Under(Camera cam)
 	{
 		RaycastHit hit;
-		return Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit) ? hit.collider.GetComponent<T>() : null;
+		return Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit) ? hit.collider : null;
 	}
 
 	internal static void Tick()
@@ -189,14 +189,15 @@ static class tk2dUIManager
 		}
 		if (Input.GetMouseButtonDown(0))
 		{
-			held = Under<tk2dUIItem>(cam);
-			tk2dUITextInput.focused = Under<tk2dUITextInput>(cam);
+			Collider pressed = Under(cam);
+			held = pressed?.GetComponent<tk2dUIItem>();
+			tk2dUITextInput.focused = pressed?.GetComponent<tk2dUITextInput>();
 			if (held != null)
 			{
 				held.Press(new tk2dUITouch(TouchPhase.Began, 0, Input.mousePosition, Vector2.zero, 0));
 			}
 		}
-		else if (held != null && Under<tk2dUIItem>(cam) != held)
+		else if (held != null && Under(cam)?.gameObject != held.gameObject)
 		{
 			held.Exit();
 		}
