@@ -169,7 +169,7 @@ public class Session
 		return found;
 	}
 
-	// Runs a [ContextMenu] item of the object's scripts, with default values for any parameters.
+	// Runs a [ContextMenu] item of the object's scripts; like the editor, only one that takes no parameters.
 	void Menu(string objectName, string item)
 	{
 		GameObject go = Find(objectName, 1);
@@ -185,7 +185,7 @@ public class Session
 				{
 					if (m.GetCustomAttributes<ContextMenu>().Any(a => a.menuItem == item))
 					{
-						Host.Invoke(mb, m.Name, m.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
+						Host.Invoke(mb, m.Name);
 						return;
 					}
 				}

@@ -173,7 +173,18 @@ public class BlockManager : MonoBehaviour
 					
 					loaded = true;
 				}
-				catch (Exception) {}
+				catch (Exception)
+				{
+					// Blocks made before the failure go, so the fresh game starts on an empty board.
+					foreach (BlockModel[] ringBlocks in blocks)
+					{
+						for (int j = 0; j < ringBlocks.Length; j++)
+						{
+							if (ringBlocks[j] != null) Destroy(ringBlocks[j].gameObject);
+							ringBlocks[j] = null;
+						}
+					}
+				}
 			}
 			
 			if (!loaded)
@@ -300,6 +311,11 @@ public class BlockManager : MonoBehaviour
     }
 	
 	[ContextMenu("Save Game")] 
+	public void SaveGame()
+	{
+		SaveGame(true);
+	}
+	
 	public void SaveGame(bool writeImmediately)
 	{
 		if (Mode.Saveable && !gameDeleted)

@@ -67,10 +67,10 @@ public class HowToPlayScreen : SceneScreen
 		// after the board is parented and reset to the container's local origin.
 		FingerTouch.CartesianOrigin = blockManager.transform.position;
 
-		// The in/out buttons stay hidden here. Their colliders are turned on only at the try-it
-		// steps.
-		OutButton.gameObject.SetActive(false);
-		InButton.gameObject.SetActive(false);
+		// The in/out buttons cannot be pressed here. Their colliders are turned on only at the
+		// try-it steps.
+		OutButton.collider.enabled = false;
+		InButton.collider.enabled = false;
 	}
 
 	public void Initialize(bool firstTimeFromTitleScreen)

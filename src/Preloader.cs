@@ -60,7 +60,8 @@ public class Preloader : MonoBehaviour {
                     .Ease(EaseType.Linear)
                     .OnComplete(delegate()
                     {
-                        TweenParms newParms = new TweenParms().Prop("color", new Holoville.HOTween.Plugins.Core.PlugColor(new Color(startColour.r, startColour.g, startColour.b, 1f)))
+                        Color musicColour = MusicText.color;
+                        TweenParms newParms = new TweenParms().Prop("color", new Holoville.HOTween.Plugins.Core.PlugColor(new Color(musicColour.r, musicColour.g, musicColour.b, 1f)))
                                                             .Delay(MusicDelay)
                                                             .Ease(EaseType.Linear)
                                                             .OnComplete(delegate()

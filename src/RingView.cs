@@ -144,17 +144,16 @@ public class RingView : MonoBehaviour
 		
 		mesh.vertices = verticies;
 		
+		Color32[] verticieColours = new Color32[verticies.Length];
+		for (int i = 0; i < verticieColours.Length; i++) 
+		{
+            verticieColours[i] = theColour;
+		}
+		mesh.colors32 = verticieColours;
+		
 		//this is supposed to be a mesh shaped like a ring
 		if (mesh.vertexCount != previousVertCount) 
 		{
-			Color32[] verticieColours = new Color32[verticies.Length];
-			for (int i = 0; i < verticieColours.Length; i++) 
-			{
-                verticieColours[i] = theColour;
-			}
-			mesh.colors32 = verticieColours;
-			
-			
 			int triangleDivisor = endSlot - startSlot;
 			if (triangleDivisor < 0) triangleDivisor *= -1;
 			int[] triangles = new int[triangleDivisor * 2 * 3];

@@ -9,6 +9,7 @@ public class SceneFadeInOut : MonoBehaviour
     protected float secondsStart;
     protected float secondsEnd;
     protected OnCompleteDel del;
+    protected bool fading;
 
     private void Awake()
     {
@@ -21,11 +22,12 @@ public class SceneFadeInOut : MonoBehaviour
     {
         // Lerps by wall time since Fade; t clamps at 1, so the colour reaches the target exactly
         // and the callback fires once.
-        if (guiTexture.enabled && guiTexture.color != targetColor)
+        if (guiTexture.enabled && fading)
         {
             guiTexture.color = Color.Lerp(startColor, targetColor, (Time.timeSinceLevelLoad - secondsStart) / duration);
             if (guiTexture.color == targetColor)
             {
+                fading = false;
                 if (disableOnComplete)
                 {
                     guiTexture.enabled = false;
@@ -51,6 +53,7 @@ public class SceneFadeInOut : MonoBehaviour
         targetColor = to;
         disableOnComplete = disable;
         del = onComplete;
+        fading = true;
     }
 
     public delegate void OnCompleteDel();

@@ -29,7 +29,7 @@ public class TitleScreen : SceneScreen
 		blockManager.transform.localRotation = BlockManagerTransformTemplate.localRotation;
 		// Rotation is tracked as Euler angles so Update can add to z without reading the
 		// quaternion back.
-		currentRotation						= BlockManagerTransformTemplate.rotation.eulerAngles;
+		currentRotation						= BlockManagerTransformTemplate.localRotation.eulerAngles;
 		blockManager.transform.localPosition	= BlockManagerTransformTemplate.localPosition;
 		basePosition						= BlockManagerTransformTemplate.localPosition;
 		blockManager.transform.localScale		= BlockManagerTransformTemplate.localScale;

@@ -190,6 +190,8 @@ public class JobTests
 			Assert.All(Enumerable.Range(0, 8), i => Assert.True(turned[i] == '.' || turned[i] == after[1][i + 1], turned + " turned, now " + after[1]));
 			Assert.Equal(before[0], after[0]);
 			Assert.Contains("TimeLeft: \"1:5", game.Run("wait 2", "show"));
+			Host.SceneObjects().Select(go => go.GetComponent<BlockManager>()).First(b => b != null).ringColour = new Color32(0, 255, 0, 80);
+			Assert.Contains("8 slots #00FF0050", game.Run("tap 0 -0.9", "wait 0.5", "show"));
 		}
 	}
 

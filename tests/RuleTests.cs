@@ -271,6 +271,10 @@ public class RuleTests
 			for (int step = 0; step < 12 && !game.Show().Contains("Choose a game"); step++)
 			{
 				string show = game.Show();
+				if (show.Contains("Message15: "))
+				{
+					Assert.Contains("ring 1*", game.Run("click Out", "wait 0.5", "show"));
+				}
 				seen += Game.Line(show, "NextLabel") == null ? "" : show.Split('\n').First(l => l.StartsWith("Message")).Split(':')[0].Substring(7) + "/" + Game.Line(show, "NextLabel").Split('"')[1] + " ";
 				game.Run("click Next", "wait 14");
 			}
