@@ -198,7 +198,7 @@ public class RingView : MonoBehaviour
 		for( int i = 0; i < verticies.Length; i++ )
 		{
 			// Slot index as a fraction of a full turn; with 8 columns slot 2 is at π/2.
-			float angle = (float)slotID / (float)manager.NumColumns * Mathf.PI * 2f;
+			float angle = (float)slotID / manager.NumColumns * Mathf.PI * 2f;
 			if( i%2 == 0 ) //handles the even case
 			{
 				verticies[i] = PolarCoordinates.PolarToCartesian( new Vector2(currentStartHeight, angle), Vector2.zero );

@@ -40,7 +40,7 @@ public class tk2dUIColorTweenItem : MonoBehaviour
 
     private void OnEnable ()
 	{
-        if ((bool)uiItem)
+        if (uiItem)
 		{
             uiItem.OnDown += ButtonDown;
             // Without holding, no up handler is attached, and ColorTween returns to the up color
@@ -67,7 +67,7 @@ public class tk2dUIColorTweenItem : MonoBehaviour
 	{
         // This mirrors OnEnable's choice, so canButtonBeHeldDown and the release flag should
         // change only while disabled.
-        if ((bool)uiItem)
+        if (uiItem)
 		{
             uiItem.OnDown -= ButtonDown;
             if (canButtonBeHeldDown)
