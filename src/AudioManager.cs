@@ -54,7 +54,7 @@ public class AudioManager : MonoBehaviour
 		musicSource = gameObject.AddComponent<AudioSource>();
 		musicSource.playOnAwake = false;
 		musicSource.loop = true;
-		musicSource.priority = 00;
+		musicSource.priority = 0;
 		
 		clipsToSources = new Dictionary<AudioClip, AudioSource>();
 		

@@ -802,10 +802,8 @@ public class BlockManager : MonoBehaviour
 	#region SolvingCode
 	protected bool IsSleeping(bool testMovement = true)
 	{
-		bool sleeping = true;
-		
 		// While the countdown runs, the board never counts as settled.
-		sleeping = !countingDown;
+		bool sleeping = !countingDown;
 		
 		if (sleeping && testMovement)
 		{

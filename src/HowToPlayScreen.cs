@@ -936,8 +936,8 @@ public class HowToPlayScreen : SceneScreen
 		// either way. PlayerPrefs.Save is not called here.
 		PlayerPrefs.SetInt(HAS_SEEN_TUTORIAL_KEY, 1);
 		
-		SceneScreen controlsScreen = Instantiate(SceneManager.Instance.GameSelectScreenPrefab) as SceneScreen;
-		SceneManager.Instance.MainLayer.TransitionToScreen(controlsScreen, null);
+		SceneScreen gameSelectScreen = Instantiate(SceneManager.Instance.GameSelectScreenPrefab) as SceneScreen;
+		SceneManager.Instance.MainLayer.TransitionToScreen(gameSelectScreen, null);
 	}
 
 	public void OnNext()
@@ -969,8 +969,7 @@ public class HowToPlayScreen : SceneScreen
 	{
 		if (newMessage != currentMessage)
 		{
-			TweenParms tweenParams = null;
-			tweenParams = new TweenParms()
+			TweenParms tweenParams = new TweenParms()
 				.Prop("localScale", new PlugVector3(Vector3.zero))
 				.Ease(EaseType.EaseInBack, MessageBackOvershoot)
 				.OnComplete(delegate()
